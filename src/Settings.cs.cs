@@ -379,9 +379,8 @@ public class Settings : MonoBehaviour
         else if (message == "GamePause")
         {
             // Clearing playOnce makes state 5 restart the source after the countdown, which
-            // resumes it from where Pause left it.
+            // resumes it from where Pause left it. Update then moves to state 7 and stops the notes.
             playOnce = false;
-            curGameState = 7;
             ForcePause = true;
         }
         else if (message == "Continue")
