@@ -420,9 +420,9 @@ public class StateControl : MonoBehaviour {
 				if(num >6){num = i-7;}
 				int path2 = 9088+num;
 				scoreState.Add(path2.ToString());
-				// Only the row whose index equals Settings.curSelectAudioNum gets this play's
-				// score. All other rows start at 000000 with an empty rank.
-				if(i == Settings.curSelectAudioNum
+				// Only the row of this song and chart kind gets this play's score. All other
+				// rows start at 000000 with an empty rank.
+				if(i == Settings.curSelectAudioNum+ 7*MapFactor
 					&& settings.autoplay == false){
 					scoreState.Add(score.ToString());
 					scoreState.Add(rank);
