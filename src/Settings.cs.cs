@@ -131,15 +131,12 @@ public class Settings : MonoBehaviour
                 }
                 else
                 {
-                    // The isPlaying check makes the switch to state 2 happen once; later frames at
-                    // volume 0 find the source stopped and do nothing.
-                    if (_audiosource.isPlaying)
-                    {
-                        _audiosource.Stop();
-                        curGameState = 2;
-                        curSelectAudioNum = 0;
-                        lastSelectAudioNum = -1;
-                    }
+                    // The clip may have ended by itself during the fade, so the switch to state 2
+                    // does not wait for it to be playing.
+                    _audiosource.Stop();
+                    curGameState = 2;
+                    curSelectAudioNum = 0;
+                    lastSelectAudioNum = -1;
                 }
                 samples_512.BeatOn();
                 break;
