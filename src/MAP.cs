@@ -661,7 +661,7 @@ public class MAP : MonoBehaviour
                     {
                         CreateNodeTime = bpmNodeTime * int1 + 4;
                     }
-                    else if (float2 > float3)//cut down
+                    else//cut down
                     {
                         CreateNodeTime = bpmNodeTime * (int1 + 1) + 4;
                     }
@@ -1461,7 +1461,7 @@ public class MAP : MonoBehaviour
                     {
                         csv[i][0] = (bpmNodeTime * int1 + 4).ToString();
                     }
-                    else if (float2 > float3)//cut down
+                    else//cut down
                     {
                         csv[i][0] = (bpmNodeTime * (int1 + 1) + 4).ToString();
 
