@@ -1497,8 +1497,8 @@ public class MAP : MonoBehaviour
             }
             else
             {
-                // In preview, the edited map is sorted by time and written. Note numbers are not
-                // renumbered here.
+                // In preview, the edited map is written sorted by time. The map itself keeps its
+                // order, since each note's NodeNum - 1 is its row.
                 if (curState == (int)StateEnum.PREVIEW && NodeCreater.map != null)
                 {
                     NewNodeButton.GetComponent<Button>().interactable = false;
@@ -1511,7 +1511,6 @@ public class MAP : MonoBehaviour
                     // This name is overwritten by the trimmed name below, so the trimmed form is
                     // what gets written.
                     mapName = audioSource.clip.name + "#1";
-                    NodeCreater.map = NodeCreater.map.OrderBy(x => float.Parse(x[0])).ToList();
                     if (curEditNode != null)
                     {
                         NodeDataText.GetComponent<Text>().text = "MoveTime : " + curEditNode.moveTime.ToString("F4") + "\nNodeLine : "
@@ -1520,7 +1519,7 @@ public class MAP : MonoBehaviour
                     }
 
                     mapName = audioSource.clip.name.Trim(new char[] { 'R', 'A', 'W' }) + "#1";
-                    csvWriter.WriteCSV(NodeCreater.map, mapName);
+                    csvWriter.WriteCSV(NodeCreater.map.OrderBy(x => float.Parse(x[0])).ToList(), mapName);
                 }
             }
             record = false;
