@@ -499,11 +499,11 @@ public class Settings : MonoBehaviour
             int SampleInOneBand;
             // Band limits are running totals of samples: 85, 170 and 255 for the three bands.
             SampleInOneBand = (i + 1) * 85;
-            for (int j = 0; j < SampleInOneBand; j++)
+            for (int j = SampleNum; j < SampleInOneBand; j++)
             {
                 tmp += sampleFFTdata[SampleNum] * (SampleNum + 1);
-                // Since j stays below the band's limit, SampleNum always moves on, reaching 85,
-                // 170 and 255 after each band.
+                // Each band adds its own 85 samples once, so SampleNum reaches 85, 170 and 255
+                // after each band.
                 if (SampleNum < SampleInOneBand)
                     SampleNum++;
             }
