@@ -6,17 +6,17 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Hears the messages TouchMessager sends upward.
-    public class MessageRecorder : MonoBehaviour
-    {
-        public readonly List<string> heard = new List<string>();
-
-        public void MessageGetter(string message) { heard.Add(message); }
-    }
-
     public class ComponentTests : PlayerTest
     {
-        static Mesh Quad(params Vector3[] vertices)
+        // Hears the messages TouchMessager sends upward.
+        public class MessageRecorder : MonoBehaviour
+        {
+            public readonly List<string> heard = new List<string>();
+
+            public void MessageGetter(string message) { heard.Add(message); }
+        }
+
+        static Mesh MeshOf(params Vector3[] vertices)
         {
             Mesh mesh = new Mesh();
             mesh.vertices = vertices;
@@ -39,7 +39,7 @@ namespace Game.Tests
         public void ColorChangerCyclesOneColourByDistance()
         {
             Do("wait 0.1");
-            Mesh mesh = Quad(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 2, 0));
+            Mesh mesh = MeshOf(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 2, 0));
             GameObject a = Painted<ColorChanger>(new Vector3(3, 0, 4), mesh);
             GameObject b = Painted<ColorChanger>(new Vector3(0, 5, 0), mesh);
             GameObject c = Painted<ColorChanger>(new Vector3(0, 0, 0), mesh);
@@ -56,7 +56,7 @@ namespace Game.Tests
         public void ColorChangerVertexPhasesEachVertex()
         {
             Do("wait 0.1");
-            Mesh mesh = Quad(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(0, 0, 3));
+            Mesh mesh = MeshOf(new Vector3(0, 0, 0), new Vector3(1, 0, 0), new Vector3(0, 1, 0), new Vector3(0, 0, 3));
             GameObject near = Painted<ColorChangerVertex>(new Vector3(0, 0, 0), mesh);
             GameObject far = Painted<ColorChangerVertex>(new Vector3(50, 0, 0), mesh);
             Do("wait 0.5");

@@ -8,21 +8,21 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Records what the game root's TapGetter reports each frame, as "lane/object phase".
-    public class TouchProbe : MonoBehaviour
-    {
-        public readonly List<string> seen = new List<string>();
-
-        void Update()
-        {
-            TapGetter getter = Scenes.Root.GetComponent<TapGetter>();
-            foreach (var hits in new[] { getter.OnTouchPhase(), getter.OnTouchPhaseContinue(), getter.OnTouchPhaseContinueCancel() })
-                foreach (var hit in hits) seen.Add(hit.Key.transform.parent.name + "/" + hit.Key.name + " " + hit.Value);
-        }
-    }
-
     public class EngineTests : PlayerTest
     {
+        // Records what the game root's TapGetter reports each frame, as "lane/object phase".
+        public class TouchProbe : MonoBehaviour
+        {
+            public readonly List<string> seen = new List<string>();
+
+            void Update()
+            {
+                TapGetter getter = Scenes.Root.GetComponent<TapGetter>();
+                foreach (var hits in new[] { getter.OnTouchPhase(), getter.OnTouchPhaseContinue(), getter.OnTouchPhaseContinueCancel() })
+                    foreach (var hit in hits) seen.Add(hit.Key.transform.parent.name + "/" + hit.Key.name + " " + hit.Value);
+            }
+        }
+
         static NodeCreater Creater => Scenes.Root.GetComponent<NodeCreater>();
 
         [Fact] // A note moved into a lane's Perfect box enters checkTapTime.Timing["Perfect"] and leaves it when moved out.

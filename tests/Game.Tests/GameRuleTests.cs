@@ -200,7 +200,8 @@ namespace Game.Tests
         {
             Do("wait 0.1");
             const int rate = 51200; // bin k is k * 100 Hz
-            foreach ((int bin, int band) in new[] { (40, 0), (80, 0), (90, 1), (120, 1), (160, 1), (180, 2), (240, 2) })
+            // Bin 170 is band 2's first bin; the window spreads a tone over about +-4 bins, hence the 10 % margin.
+            foreach ((int bin, int band) in new[] { (40, 0), (80, 0), (90, 1), (120, 1), (160, 1), (170, 2), (180, 2), (240, 2) })
             {
                 float[] data = new float[rate];
                 for (int i = 0; i < rate; i++) data[i] = 0.5f * (float)Math.Sin(2 * Math.PI * bin * 100.0 * i / rate);
@@ -209,7 +210,7 @@ namespace Game.Tests
                 float[] bands = Settings.freBandFFTdata;
                 Assert.True(bands[band] > 0.1f, "bin " + bin + ": band " + band + " = " + bands[band]);
                 for (int other = 0; other < 3; other++)
-                    if (other != band) Assert.True(bands[other] < bands[band] * 0.01f, "bin " + bin + ": band " + other + " = " + bands[other]);
+                    if (other != band) Assert.True(bands[other] < bands[band] * 0.1f, "bin " + bin + ": band " + other + " = " + bands[other]);
             }
         }
     }
