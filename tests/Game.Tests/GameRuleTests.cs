@@ -65,6 +65,24 @@ namespace Game.Tests
             Assert.Equal(new[] { 1, 1, 1, 1 }, Counts());
         }
 
+        [Fact] // TapHome: the left mouse button pressed on a lane's TapAera taps that lane, and no other.
+        public void MousePressTapsTheLaneUnderIt()
+        {
+            Do("wait 0.1");
+            GameObject note = Note(4);
+            note.transform.localPosition = new Vector3(0, 0.5f, 0.5f);
+            Do("wait 0.02");
+            foreach (int lane in new[] { 3, 4 })
+            {
+                Collider aera = Host.Find("NodeLine" + lane + "/TapAera").GetComponent<Collider>();
+                Input.SetFrame(null, null, true, true, Camera.main.WorldToScreenPoint(aera.bounds.center));
+                Engine.Step();
+                Assert.Equal(lane == 4, !note.activeSelf);
+            }
+            Input.SetFrame(null, null, false, false, Vector3.zero);
+            Assert.Equal(new[] { 0, 0, 0, 1 }, Counts());
+        }
+
         [Fact] // A tap note nobody taps passes the boxes and counts exactly one Miss at MissAera, then leaves.
         public void MissedNoteCountsOneMiss()
         {
