@@ -27,7 +27,6 @@ namespace UnityEngine
         static Vector3 mousePos;
 
         public static int touchCount { get { return frameTouches.Length; } }
-        public static Touch[] touches { get { return (Touch[])frameTouches.Clone(); } }
         public static Touch GetTouch(int index) { return frameTouches[index]; }
 
         public static Vector3 mousePosition { get { return mousePos; } }

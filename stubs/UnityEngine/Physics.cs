@@ -26,8 +26,6 @@ namespace UnityEngine
             return a0.x <= b1.x && a1.x >= b0.x && a0.y <= b1.y && a1.y >= b0.y && a0.z <= b1.z && a1.z >= b0.z;
         }
 
-        public bool IntersectRay(Ray ray) { float d; return IntersectRay(ray, out d); }
-
         // Slab test; distance is 0 when the origin is inside the box.
         public bool IntersectRay(Ray ray, out float distance)
         {
@@ -51,8 +49,6 @@ namespace UnityEngine
             tMax = Math.Min(tMax, t2);
             return tMin <= tMax;
         }
-
-        public override string ToString() { return "Center: " + center + ", Extents: " + extents; }
     }
 
     public struct Ray
@@ -74,8 +70,6 @@ namespace UnityEngine
             float m = (float)Math.Sqrt(v.x * v.x + v.y * v.y + v.z * v.z);
             return m > 1e-5f ? v / m : new Vector3(0f, 0f, 0f);
         }
-
-        public override string ToString() { return "Origin: " + _origin + ", Dir: " + _direction; }
     }
 
     public struct RaycastHit
@@ -219,7 +213,6 @@ namespace UnityEngine
         public float pixelsPerUnit = 10f;   // host
         public int pixelWidth = 1920;       // host
         public int pixelHeight = 1080;      // host
-        public bool orthographic = true;
 
         static readonly List<Camera> all = new List<Camera>();
 

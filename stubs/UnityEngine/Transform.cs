@@ -55,7 +55,6 @@ namespace UnityEngine
         public void Rotate(Vector3 eulers) => _localRotation = _localRotation * Quaternion.Euler(eulers);
 
         public Transform parent { get => parentField; set => SetParent(value, true); }
-        public void SetParent(Transform parent) => SetParent(parent, true);
 
         public void SetParent(Transform parent, bool worldPositionStays)
         {
