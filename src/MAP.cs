@@ -547,11 +547,11 @@ public class MAP : MonoBehaviour
                     // Setting the value may also fire the bar's own change event. The explicit
                     // call makes sure case 1 runs either way. The scrollbar clamps values outside
                     // 0..1.
-                    Scrollbar.GetComponent<Scrollbar>().value = lastValue + 0.05f;
+                    Scrollbar.GetComponent<Scrollbar>().value += 0.05f;
                     ScrollBarChangeTime(1);
                     break;
                 case 3:
-                    Scrollbar.GetComponent<Scrollbar>().value = lastValue - 0.05f;
+                    Scrollbar.GetComponent<Scrollbar>().value -= 0.05f;
                     ScrollBarChangeTime(1);
                     break;
                 case 4:
@@ -562,6 +562,10 @@ public class MAP : MonoBehaviour
                         float scrollBarValue1 = Scrollbar.GetComponent<Scrollbar>().value;
                         changeTime = scrollBarValue1 * audioSource.clip.length;
                         curTime = changeTime;
+                        if (curTime < audioSource.clip.length)
+                        {
+                            audioSource.time = curTime;
+                        }
 
                         for (int i = 0; i < NodeCreater.NodeListSetted.Count; i++)
                         {
@@ -1347,6 +1351,7 @@ public class MAP : MonoBehaviour
                 previewMode = false;
 
                 curTime = 0;
+                countDown = 3;
                 Scrollbar.GetComponent<Scrollbar>().value = 0;
                 audioSource.Stop();
 
@@ -1386,6 +1391,8 @@ public class MAP : MonoBehaviour
 
                 MenuButton.GetComponent<Button>().interactable = true;
                 MenuButton.transform.Find("Text").GetComponent<Text>().color = Color.white;
+                DoneButton.GetComponent<Button>().interactable = false;
+                DoneButton.transform.Find("Text").GetComponent<Text>().color = Color.gray;
 
                 csv.Clear();
 

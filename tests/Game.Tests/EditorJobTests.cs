@@ -114,7 +114,7 @@ namespace Game.Tests
             }
         }
 
-        // E3: Stop drops the take and rewinds; Reset after a finished take makes Record and Preview available.
+        // E3: Stop drops the take and rewinds; Reset after a finished take turns Done off and makes Record and Preview available.
         [Fact]
         public void E3_StopAndReset()
         {
@@ -124,13 +124,16 @@ namespace Game.Tests
             Assert.False(MAP.audioSource.isPlaying);
             Assert.Equal(0f, MAP.audioSource.time);
 
-            Do("click StartButton", "wait 13.5", "click DoneButton", "wait 0.1");
-            Assert.Equal(new[] { "9999" }, File.ReadAllLines(ChartFile));
-            Assert.Contains("StopButton/Text: Reset", Do("show"));
-            shown = Do("click StopButton", "show");
+            // Reset drops a finished take too: Done goes off and the chart on file stays.
+            File.WriteAllLines(ChartFile, Chart);
+            Assert.Contains("StopButton/Text: Reset", Do("click StartButton", "wait 13.5", "show"));
+            Assert.True(On("DoneButton"));
+            shown = Do("click StopButton", "click DoneButton", "wait 0.1", "show");
             Assert.Contains("StopButton/Text: STOP", shown);
+            Assert.Contains("[DoneButton] (off)", shown);
             Assert.Contains("[StartButton]\n", shown);
             Assert.Contains("[PreviewButton]\n", shown);
+            Assert.Equal(Chart, File.ReadAllLines(ChartFile));
         }
 
         // E4: Preview builds the notes, plays them, pauses, stops, and scrubs by the Scrollbar and the ±5 % buttons.
@@ -149,6 +152,9 @@ namespace Game.Tests
             Assert.Contains("LoadingText: Pause", Do("click PreviewStartButton", "wait 0.5", "show"));
             Assert.False(MAP.audioSource.isPlaying);
             Assert.Equal(moved, first.localPosition.z, 3);
+            // +5 % steps on from where playback paused.
+            float paused = MAP.audioSource.time;
+            Assert.Contains("CounterText: MusicTime : " + (paused + 0.5f).ToString("F3"), Do("click Scrollbar/UpAdd", "show"));
 
             Do("click PreviewStopButton");
             Assert.Equal(start, first.localPosition.z, 3);
@@ -191,6 +197,10 @@ namespace Game.Tests
             shown = Do("click PreviewFindNodeButton", "type InputLengthAera 2", "click InputDataButton", "show");
             Assert.Contains("NodeDataText: MoveTime : 2.0000\\nNodeLine : 3\\nNodeNum : 2", shown);
             Assert.Equal(new Color(1, 1, 0), Note(3).GetComponent<Renderer>().material.color);
+
+            // Play Map then starts from the found place.
+            Do("click PreviewStartButton", "wait 1.2");
+            Assert.InRange(MAP.audioSource.time, 2 - 4 * Step, 2 - 4 * Step + 0.3f);
         }
 
         // E7: New adds a note from the typed time (snapped to the grid), lane and length.
@@ -255,19 +265,21 @@ namespace Game.Tests
             Assert.Equal(new[] { "5", "6", "7.5", "9999" }, rows.Skip(1).Select(r => r[0]));
         }
 
-        // E11: Menu in preview goes back to record mode; Menu again fades out and loads the game (scene 0).
+        // E11: Menu in preview goes back to record mode, where Record counts down again; Menu again fades out and loads the game (scene 0).
         [Fact]
         public void E11_BackToRecordThenGame()
         {
             Preview();
-            string shown = Do("click MenuButton", "wait 0.05", "show");
+            string shown = Do("click PreviewStartButton", "wait 1.5", "click PreviewStartButton", "click MenuButton", "wait 0.05", "show");
             Assert.Contains("MenuButton/Text: Gamemode", shown);
             Assert.Contains("[StartButton]\n", shown);
             Assert.Contains("[PreviewButton]\n", shown);
             Assert.DoesNotContain("[PreviewStartButton]", shown);
             Assert.True(Host.Find("NodeLine1/Node(Clone)") == null);
+            // Record after the played preview counts down its 3 s afresh.
+            Assert.Contains("LoadingText: CounterDown", Do("click StartButton", "wait 2.5", "show"));
 
-            Assert.DoesNotContain("scene 0 loaded", Do("click MenuButton", "wait 0.5"));
+            Assert.DoesNotContain("scene 0 loaded", Do("click StopButton", "click MenuButton", "wait 0.5"));
             Assert.InRange(Get<Fading>("Mapper").alpha, 0.4f, 0.6f);
             Assert.Contains("scene 0 loaded", Do("wait 0.6"));
             Assert.Equal("Game", Scenes.Root.name);
