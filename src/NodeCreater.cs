@@ -165,8 +165,8 @@ public class NodeCreater : MonoBehaviour
                 GameObject _NodeMesh = null;
                 // 0 uses the chart lane, 1 mirrors it (lane 1 goes to 6), 2 picks a random lane
                 // from 1 to 6, and 3 also takes negative types. Only the first non-zero lane of a
-                // row is used.
-                switch (StateControl.CurEffect)
+                // row is used. The editor always uses the chart lane.
+                switch (EditMode ? 0 : StateControl.CurEffect)
                 {
                     case 0:
                         for (int i2 = 1; i2 <= 6; i2++)

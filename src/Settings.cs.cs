@@ -349,6 +349,7 @@ public class Settings : MonoBehaviour
             // "a#".
             string path = "Sounds/" + audioClipName + "a";
             _audiosource.clip = Resources.Load(path) as AudioClip;
+            _audiosource.volume = 1;
             curGameState = 3;
             comboComment.gameObject.transform.localPosition = new Vector3(0, -4, 20);
             // An empty MapCount loads the default map under Maps/; otherwise the map name is the

@@ -103,6 +103,11 @@ public class StateControl : MonoBehaviour {
 
 	void Awake()
 	{
+		// The options are statics that outlive the scene; they start where the panel starts.
+		CurEffect = 0;
+		CurLineMode = 0;
+		MapCount = string.Empty;
+		NodeSpeedFactor = 1f;
 		audioSource = GetComponent<AudioSource>();
 		cSVwriter = GetComponent<CSVwriter>();
 		audioSource.clip = (AudioClip)Resources.Load("Sounds/menuhit");

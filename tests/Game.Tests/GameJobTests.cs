@@ -126,13 +126,15 @@ namespace Game.Tests
             Assert.Equal(1.5f, StateControl.NodeSpeedFactor);
         }
 
-        // G4: a chart played by touch: load %, countdown, judgements, combo, score, misses, a long note held through.
+        // G4: a chart played by touch: full volume, load %, countdown, judgements, combo, score, misses, a long note held through.
         [Fact]
         public void G4_TouchPlayJudgesTapsMissesAndLongNotes()
         {
-            ToSelection();
+            // Play is taken while the title music still fades; the song plays at full volume all the same.
+            Do("click MenuGUI/GameStart", "wait 2");
             Assert.Matches(@"MenuGUI/Play/Text: Loading\.\.\.\\n\d+%", Do("click MenuGUI/Play", "wait 2", "show"));
             Assert.Contains("ComboComment: 3\n", Do("wait 2", "show"));
+            Assert.Equal(1f, Settings._audiosource.volume);
 
             Do("wait 8.55", "touch NodeLine1/TapAera");
             Assert.Equal(1, Judged("Unik"));
@@ -262,11 +264,14 @@ namespace Game.Tests
             Assert.True(host.Quit);
         }
 
-        // G9: EditingMode fades the screen and loads the editor (scene 1) after one second, not before.
+        // G9: EditingMode fades the screen and loads the editor (scene 1) after one second, not before; the editor keeps
+        // the chart's own lanes, and Gamemode brings the game back with the options its panel shows.
         [Fact]
-        public void G9_EditingModeFadesToTheEditor()
+        public void G9_EditingModeFadesToTheEditorAndBack()
         {
+            File.WriteAllLines(Saved("9088a#1"), new[] { "2.0,1,0,0,0,0,0", "9999" });
             ToSelection();
+            OptionsThen("SpecialControl/EffectUp", "MapControl/MapUp");
             Fading fading = Root<Fading>();
             Assert.Equal(0f, fading.alpha);
             string during = Do("click MenuGUI/EditingMode", "wait 0.5");
@@ -278,6 +283,18 @@ namespace Game.Tests
 
             Assert.Contains("scene 1 loaded", Do("wait 0.2"));
             Assert.Equal("Editor", Scenes.Root.name);
+
+            // Mirror is the game's: the editor builds the custom chart's lane-1 note on lane 1.
+            Do("click PreviewButton", "wait 2.1");
+            Assert.Equal(1, Get<NodeMoveEdit>("NodeLine1/Node(Clone)").curNodeLine);
+
+            // Back in the game the panel starts at Effect None and Map Default, and those are played:
+            // the default chart's lane-1 note at 5 s is on lane 1.
+            Do("click MenuButton", "wait 0.05", "click MenuButton", "wait 1.2");
+            ToSelection();
+            Do("click MenuGUI/Play", "wait 0.1");
+            Assert.Equal("Maps/9088a#", Settings.curMapName);
+            Assert.Equal(5f, Get<NodeMove>("NodeLine1/Node(Clone)").moveTime);
         }
 
         // G10: the login bars and the spectrum ring (merged by MeshMerger) follow the music, at rest on silence.
