@@ -19,12 +19,7 @@ namespace Game.Tests
 
         protected PlayerTest(int scene = 0)
         {
-            // The options and the editor's playhead live in statics, which Unity keeps across scenes: each test starts from the defaults.
-            StateControl.NodeSpeedFactor = 1f;
-            StateControl.CurEffect = 0;
-            StateControl.CurLineMode = 0;
-            StateControl.MapCount = string.Empty;
-            StateControl.DropDelayFactor = 0;
+            // The editor's playhead is a static, which Unity keeps across scenes: each test starts it at 0, as a fresh start does.
             MAP.curTime = 0;
             host = new Host(dataDir);
             host.Start(scene);
