@@ -12,7 +12,7 @@ public class TapGetter : MonoBehaviour
     public Dictionary<GameObject, TouchPhase> OnTouchPhase()
     {
         // Keys are the first collider each ray hits. Two fingers on the same object in one frame
-        // make Add throw, because a key can appear only once.
+        // give that object once.
         Dictionary<GameObject, TouchPhase> myDictionary = new Dictionary<GameObject, TouchPhase>();
         //如果手指碰到屏幕
         if (Input.touchCount > 0)
@@ -34,7 +34,7 @@ public class TapGetter : MonoBehaviour
                     //延射线发射 射线碰到物体
                     if (Physics.Raycast(ray, out hit))
                     {
-                        myDictionary.Add(hit.collider.gameObject, touch.phase);
+                        myDictionary[hit.collider.gameObject] = touch.phase;
 
                     }
 
@@ -66,7 +66,7 @@ public class TapGetter : MonoBehaviour
                     //延射线发射 射线碰到物体
                     if (Physics.Raycast(ray, out hit) && hit.collider.gameObject)
                     {
-                        myDictionary.Add(hit.collider.gameObject, touch.phase);
+                        myDictionary[hit.collider.gameObject] = touch.phase;
 
                     }
 
@@ -101,7 +101,7 @@ public class TapGetter : MonoBehaviour
                     //延射线发射 射线碰到物体
                     if (Physics.Raycast(ray, out hit) && hit.collider.gameObject)
                     {
-                        myDictionary.Add(hit.collider.gameObject, touch.phase);
+                        myDictionary[hit.collider.gameObject] = touch.phase;
 
                     }
 
@@ -135,7 +135,7 @@ public class TapGetter : MonoBehaviour
                     //延射线发射 射线碰到物体
                     if (Physics.Raycast(ray, out hit) && hit.collider.gameObject)
                     {
-                        myDictionary.Add(hit.collider.gameObject, touch.phase);
+                        myDictionary[hit.collider.gameObject] = touch.phase;
 
                     }
 

@@ -36,7 +36,7 @@ public class TapHomeCreate : MonoBehaviour
                     //延射线发射 射线碰到物体
                     if (Physics.Raycast(ray, out hit))
                     {
-                        myDictionary.Add(hit.collider.gameObject, touch.phase);
+                        myDictionary[hit.collider.gameObject] = touch.phase;
 
                     }
 

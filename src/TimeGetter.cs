@@ -41,12 +41,18 @@ public class TimeGetter : MonoBehaviour
     }
     private void OnTriggerExit(Collider collider)
     {
-        // Only tap notes are removed on exit, and this runs even under autoplay.
+        // Tap notes and long notes are removed on exit, and this runs even under autoplay.
         if (collider.CompareTag("Node") && checkTapTime != null)
         {
             if (
             checkTapTime.Timing[gameObject.name].Contains(collider.gameObject) == true)
                 checkTapTime.Timing[gameObject.name].Remove(collider.gameObject);
+        }
+        if (collider.CompareTag("LongNode") && checkTapTime != null)
+        {
+            if (
+            checkTapTime.TimingCon[gameObject.name].Contains(collider.gameObject) == true)
+                checkTapTime.TimingCon[gameObject.name].Remove(collider.gameObject);
         }
     }
 }

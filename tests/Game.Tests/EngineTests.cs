@@ -25,21 +25,24 @@ namespace Game.Tests
 
         static NodeCreater Creater => Scenes.Root.GetComponent<NodeCreater>();
 
-        [Fact] // A note moved into a lane's Perfect box enters checkTapTime.Timing["Perfect"] and leaves it when moved out.
+        [Fact] // A tap note (Timing) or a long note (TimingCon) moved into a lane's Perfect box enters its Perfect list and leaves it when moved out.
         public void NoteThroughPerfectBoxEntersAndLeavesTheList()
         {
             Do("wait 0.1");
-            GameObject note = Creater.CreateNode(Object.Instantiate(Creater.Node, Host.Find("RawNodeList").transform), 100f, 2, 1);
-            List<GameObject> perfect = Get<checkTapTime>("NodeLine2/TapPosition").Timing["Perfect"];
-            foreach ((float z, bool inside) in new[] { (5f, false), (1f, true), (0f, true), (-5f, false) })
+            checkTapTime lane = Get<checkTapTime>("NodeLine2/TapPosition");
+            foreach ((int type, List<GameObject> perfect) in new[] { (1, lane.Timing["Perfect"]), (16, lane.TimingCon["Perfect"]) })
             {
-                note.transform.localPosition = new Vector3(0, 0.5f, z);
-                Do("wait 0.02");
-                Assert.Equal(inside, perfect.Contains(note));
+                GameObject note = Creater.CreateNode(Object.Instantiate(Creater.Node, Host.Find("RawNodeList").transform), 100f, 2, type);
+                foreach ((float z, bool inside) in new[] { (5f, false), (1f, true), (0f, true), (-5f, false) })
+                {
+                    note.transform.localPosition = new Vector3(0, 0.5f, z);
+                    Do("wait 0.02");
+                    Assert.Equal(inside, perfect.Contains(note));
+                }
             }
         }
 
-        [Fact] // A finger on a lane's TapAera raycasts to it: TapGetter reports it as it lands, stays and lifts.
+        [Fact] // A finger on a lane's TapAera raycasts to it: TapGetter reports it as it lands, stays and lifts, once for two fingers.
         public void TouchRaycastsToTheLanesTapAera()
         {
             Do("wait 0.1");
@@ -51,6 +54,18 @@ namespace Game.Tests
             Assert.Equal("NodeLine5/TapAera Began", probe.seen.First());
             Assert.Contains("NodeLine5/TapAera Stationary", probe.seen);
             Assert.Equal("NodeLine5/TapAera Ended", probe.seen.Last());
+
+            // Two fingers that land and stay on one lane together: the lane once a frame.
+            probe.seen.Clear();
+            Vector2 at = Camera.main.WorldToScreenPoint(Host.Find("NodeLine2/TapAera").GetComponent<Collider>().bounds.center);
+            foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Stationary })
+            {
+                Input.SetFrame(new[] { new Touch { fingerId = 7, phase = phase, position = at }, new Touch { fingerId = 8, phase = phase, position = at } },
+                    null, false, false, Vector3.zero);
+                Engine.Step();
+            }
+            Input.SetFrame(null, null, false, false, Vector3.zero);
+            Assert.Equal(new[] { "NodeLine2/TapAera Began", "NodeLine2/TapAera Stationary" }, probe.seen);
         }
 
         [Fact] // The game clip plays to its end and stops; Settings leaves state 5 and shows "Clear !!".
