@@ -6,6 +6,7 @@ using System.Linq;
 using UnityEngine.SceneManagement;
 using System.IO;
 using System;
+using System.Globalization;
 
 
 /// <summary>
@@ -418,7 +419,7 @@ public class MAP : MonoBehaviour
         List<string> curMapLine = new List<string>();
         // The row stores moveTime plus 4. Recorded and snapped times carry the same +4, so an
         // edited row matches the format of a recorded one.
-        curMapLine.Add((curEditNode.moveTime + 4).ToString());
+        curMapLine.Add((curEditNode.moveTime + 4).ToString(CultureInfo.InvariantCulture));
         // Columns 1 to 6 are the lanes. Only the note's lane holds its length, and every other
         // lane holds "0".
         for (int j = 1; j <= 6; j++)
@@ -1466,11 +1467,11 @@ public class MAP : MonoBehaviour
                     float float3 = int1 + 1 - float1;
                     if (float3 > float2)//cut up
                     {
-                        csv[i][0] = (bpmNodeTime * int1 + 4).ToString();
+                        csv[i][0] = (bpmNodeTime * int1 + 4).ToString(CultureInfo.InvariantCulture);
                     }
                     else//cut down
                     {
-                        csv[i][0] = (bpmNodeTime * (int1 + 1) + 4).ToString();
+                        csv[i][0] = (bpmNodeTime * (int1 + 1) + 4).ToString(CultureInfo.InvariantCulture);
 
                     }
                 }
@@ -1499,7 +1500,7 @@ public class MAP : MonoBehaviour
                 mapName = audioSource.clip.name.Trim(new char[] { 'R', 'A', 'W' }) + "#1";
                 // float.Parse must succeed for every first cell, so no row may have an empty or
                 // non-numeric time by this point.
-                csv = csv.OrderBy(x => float.Parse(x[0])).ToList();
+                csv = csv.OrderBy(x => float.Parse(x[0], CultureInfo.InvariantCulture)).ToList();
                 csvWriter.WriteCSV(csv, mapName);
             }
             else
@@ -1526,7 +1527,7 @@ public class MAP : MonoBehaviour
                     }
 
                     mapName = audioSource.clip.name.Trim(new char[] { 'R', 'A', 'W' }) + "#1";
-                    csvWriter.WriteCSV(NodeCreater.map.OrderBy(x => float.Parse(x[0])).ToList(), mapName);
+                    csvWriter.WriteCSV(NodeCreater.map.OrderBy(x => float.Parse(x[0], CultureInfo.InvariantCulture)).ToList(), mapName);
                 }
             }
             record = false;

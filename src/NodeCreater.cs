@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -175,7 +176,7 @@ public class NodeCreater : MonoBehaviour
                             {
                                 // The last raw object is always taken; CreateNode removes it from
                                 // the raw list, so each row gets a new object.
-                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0]), i2, int.Parse(map[i][i2]));
+                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0], CultureInfo.InvariantCulture), i2, int.Parse(map[i][i2]));
                                 break;
                             }
                         }
@@ -185,7 +186,7 @@ public class NodeCreater : MonoBehaviour
                         {
                             if (int.Parse(map[i][i2]) > 0)
                             {
-                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0]), 6 + 1 - i2, int.Parse(map[i][i2]));
+                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0], CultureInfo.InvariantCulture), 6 + 1 - i2, int.Parse(map[i][i2]));
                                 break;
                             }
                         }
@@ -195,7 +196,7 @@ public class NodeCreater : MonoBehaviour
                         {
                             if (int.Parse(map[i][i2]) > 0)
                             {
-                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0]), Random.Range(1, 7), int.Parse(map[i][i2]));
+                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0], CultureInfo.InvariantCulture), Random.Range(1, 7), int.Parse(map[i][i2]));
                                 break;
                             }
                         }
@@ -205,7 +206,7 @@ public class NodeCreater : MonoBehaviour
                         {
                             if (int.Parse(map[i][i2]) != 0)
                             {
-                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0]), i2, int.Parse(map[i][i2]));
+                                _NodeMesh = CreateNode(NodeListRaw[NodeListRaw.Count - 1], float.Parse(map[i][0], CultureInfo.InvariantCulture), i2, int.Parse(map[i][i2]));
                                 break;
                             }
                         }

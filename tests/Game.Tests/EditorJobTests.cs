@@ -1,5 +1,6 @@
 // The chart editor's jobs E1..E11 (DESIGN.md), each driven through the Player's scene 1 as a user would.
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Player;
@@ -85,10 +86,12 @@ namespace Game.Tests
             Assert.Contains("MusicText: カナリアスキップ", Do("click MusicText/DownAdd", "show"));
         }
 
-        // E2: record by keys and lane taps; markers fly, lane lights flash; Done saves the snapped, sorted chart with 9999.
+        // E2: record by keys and lane taps; markers fly, lane lights flash; Done saves the snapped, sorted chart with 9999,
+        // with a point for decimals whatever the device's locale.
         [Fact]
         public void E2_RecordAndDone()
         {
+            CommaDecimalLocale();
             Do("click StartButton", "wait 4", "key s");
             Assert.True(Flying(1));
             Assert.False(Flying(2));
@@ -100,6 +103,7 @@ namespace Game.Tests
             Do("wait 0.5", "key d", "wait 0.5", "touch NodeLine3/TapAera");
             Assert.Contains("LoadingText: Done!", Do("wait 10", "show"));
             Assert.Contains("CounterText: Saved", Do("click DoneButton", "wait 0.1", "show"));
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 
             List<string[]> rows = SavedRows();
             Assert.Equal(new[] { "1,0,0,0,0,0", "0,1,0,0,0,0", "0,0,1,0,0,0" }, rows.Take(3).Select(Lanes));

@@ -126,10 +126,12 @@ namespace Game.Tests
             Assert.Equal(1.5f, StateControl.NodeSpeedFactor);
         }
 
-        // G4: a chart played by touch: full volume, load %, countdown, judgements, combo, score, misses, a long note held through.
+        // G4: a chart played by touch: full volume, load %, countdown, judgements, combo, score, misses, a long note held through,
+        // on a device whose locale writes decimals with a comma.
         [Fact]
         public void G4_TouchPlayJudgesTapsMissesAndLongNotes()
         {
+            CommaDecimalLocale();
             // Play is taken while the title music still fades; the song plays at full volume all the same.
             Do("click MenuGUI/GameStart", "wait 2");
             Assert.Matches(@"MenuGUI/Play/Text: Loading\.\.\.\\n\d+%", Do("click MenuGUI/Play", "wait 2", "show"));

@@ -1,6 +1,7 @@
 // What every test shares: a Player host on a fresh data folder, started on a scene and driven by the
 // Player's own commands, as `dotnet run --project examples/Player` is.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using Player;
@@ -42,6 +43,15 @@ namespace Game.Tests
         protected static string Saved(string name)
         {
             return Application.persistentDataPath + name + ".csv";
+        }
+
+        // A device whose locale writes one and a half as "1,5" (the Player itself runs invariant).
+        protected static void CommaDecimalLocale()
+        {
+            CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            comma.NumberFormat.NumberGroupSeparator = ".";
+            CultureInfo.CurrentCulture = comma;
         }
 
         // Title -> song selection, ready for input.
