@@ -68,12 +68,12 @@ public class MeshMerger : MonoBehaviour
         }
 
         Vector3[] vertexArray = new Vector3[vertexLength];
-        Vector3[] normalsArray = new Vector3[normalsLength];
+        Vector3[] normalsArray = new Vector3[vertexLength];
         Transform[] bones = new Transform[meshFiltersList[ListNum].Count];
         Matrix4x4[] bindposes = new Matrix4x4[meshFiltersList[ListNum].Count];
         BoneWeight[] boneWeights = new BoneWeight[vertexLength];
         int[] tris = new int[trisLength];
-        Vector2[] uvs = new Vector2[uvLength];
+        Vector2[] uvs = new Vector2[vertexLength];
         int index = 0;
         int nIndex = 0;
         int tIndex = 0;
@@ -104,6 +104,9 @@ public class MeshMerger : MonoBehaviour
 
             foreach (var j in i.mesh.uv)
                 uvs[uIndex++] = j;
+            // A source without normals or UVs leaves zeros for its vertices, so the next source's
+            // stay on its own vertices.
+            nIndex = uIndex = index;
 
             bonesIndex++;
             MeshRenderer lMesh = (MeshRenderer)i.gameObject.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
@@ -116,6 +119,9 @@ public class MeshMerger : MonoBehaviour
 
         Mesh mesh = new Mesh();
         mesh.name = gameObject.name;
+        // More vertices than a 16-bit index reaches need 32-bit indices.
+        if (vertexLength > 65535)
+            mesh.indexFormat = UnityEngine.Rendering.IndexFormat.UInt32;
         mesh.vertices = vertexArray;
         mesh.normals = normalsArray;
         mesh.boneWeights = boneWeights;

@@ -34,11 +34,22 @@ namespace UnityEngine
         static T[] Copy<T>(T[] a) => a == null ? new T[0] : (T[])a.Clone();
 
         public Vector3[] vertices { get => Copy(_vertices); set => _vertices = Copy(value); }
-        public Vector3[] normals { get => Copy(_normals); set => _normals = Copy(value); }
-        public Vector2[] uv { get => Copy(_uv); set => _uv = Copy(value); }
+        public Vector3[] normals { get => Copy(_normals); set { if (SameSize(value, "normals")) _normals = Copy(value); } }
+        public Vector2[] uv { get => Copy(_uv); set { if (SameSize(value, "uv")) _uv = Copy(value); } }
         public Color[] colors { get => Copy(_colors); set => _colors = Copy(value); }
         public BoneWeight[] boneWeights { get => Copy(_boneWeights); set => _boneWeights = Copy(value); }
         public Matrix4x4[] bindposes { get => Copy(_bindposes); set => _bindposes = Copy(value); }
+
+        // 16-bit indices (the default) reach vertex 65535 at most.
+        public Rendering.IndexFormat indexFormat { get; set; }
+
+        // A vertex attribute is empty or one per vertex; any other length is refused, as Unity does.
+        bool SameSize(Array value, string attribute)
+        {
+            if (value == null || value.Length == 0 || value.Length == _vertices.Length) return true;
+            Debug.LogError("Mesh." + attribute + " is out of bounds. The supplied array needs to be the same size as the Mesh.vertices array.");
+            return false;
+        }
 
         public int[] triangles
         {
@@ -46,7 +57,7 @@ namespace UnityEngine
             set
             {
                 foreach (int i in value ?? new int[0])
-                    if (i < 0 || i >= _vertices.Length)
+                    if (i < 0 || i >= _vertices.Length || (indexFormat == Rendering.IndexFormat.UInt16 && i > 65535))
                     {
                         Debug.LogError("Mesh.triangles is out of bounds of the vertices.");
                         return;
@@ -54,6 +65,11 @@ namespace UnityEngine
                 _triangles = Copy(value);
             }
         }
+    }
+
+    namespace Rendering
+    {
+        public enum IndexFormat { UInt16, UInt32 }
     }
 
     public class MeshFilter : Component

@@ -299,7 +299,8 @@ namespace Game.Tests
             Assert.Equal(5f, Get<NodeMove>("NodeLine1/Node(Clone)").moveTime);
         }
 
-        // G10: the login bars and the spectrum ring (merged by MeshMerger) follow the music, at rest on silence.
+        // G10: the login bars and the spectrum ring (merged by MeshMerger) follow the music, at rest on silence; MeshMerger
+        // merges big meshes and meshes without normals or UVs whole.
         [Fact]
         public void G10_SpectrumRingAndLoginBarsFollowTheMusic()
         {
@@ -333,6 +334,31 @@ namespace Game.Tests
             Assert.Equal(ring(bin), ring(128 + bin));
             SkinnedMeshRenderer merged = Get<MeshMerger>("FFTVisualizer").meshFiltersObj[0].GetComponent<SkinnedMeshRenderer>();
             Assert.Equal(ring(bin), merged.bones[bin].localScale.z);
+
+            // Merged past 65535 vertices, after a source without normals or UVs: every triangle, normal and UV in place.
+            Get<MeshMerger>("FFTVisualizer").MeshComBine(new[] { Source(3, false), Source(40000, true), Source(40000, true) }, 3, "512Cube", 1);
+            Mesh big = Get<MeshMerger>("FFTVisualizer").meshFiltersObj[1].GetComponent<SkinnedMeshRenderer>().sharedMesh;
+            Assert.Equal(new[] { 0, 1, 2, 3, 4, 40002, 40003, 40004, 80002 }, big.triangles);
+            Assert.Equal(new[] { 0f, 1f, 1f }, new[] { 2, 3, 80002 }.Select(i => big.normals[i].y));
+            Assert.Equal(new[] { 0f, 1f, 1f }, new[] { 2, 3, 80002 }.Select(i => big.uv[i].x));
+        }
+
+        // A tagged mesh of that many vertices, its normals and UVs all up and one if it has them, one triangle to its last vertex.
+        static GameObject Source(int vertices, bool attributes)
+        {
+            GameObject go = new GameObject("Source");
+            go.tag = "512Cube";
+            Mesh mesh = new Mesh();
+            mesh.vertices = new Vector3[vertices];
+            if (attributes)
+            {
+                mesh.normals = Enumerable.Repeat(Vector3.up, vertices).ToArray();
+                mesh.uv = Enumerable.Repeat(Vector2.one, vertices).ToArray();
+            }
+            mesh.triangles = new[] { 0, 1, vertices - 1 };
+            go.AddComponent<MeshFilter>().sharedMesh = mesh;
+            go.AddComponent<MeshRenderer>();
+            return go;
         }
     }
 }
