@@ -27,7 +27,7 @@ public class NodeMove : MonoBehaviour
         ScaleTime = 0.0455f * NodeType / 0.91f;
 
         StartAera = InitPos;
-        StartAeraZ = InitPos.z + transform.localScale.z / 2;
+        StartAeraZ = InitPos.z - transform.localScale.z / 2;
         missTargetPos = missTarget.transform.localPosition;
         InitColor = new Color(0,1,(202/255f));
         SelectColor = new Color(1, 1, 0);
@@ -61,7 +61,7 @@ public class NodeMove : MonoBehaviour
         transform.localScale = InitScale;
 
         StartAera = InitPos;
-        // This start z subtracts half the length, while Init adds it.
+        // The start z is the note's near end, where Update's Lerp begins.
         StartAeraZ = InitPos.z - transform.localScale.z / 2;
 
         curTime = 0;
@@ -80,7 +80,7 @@ public class NodeMove : MonoBehaviour
         transform.localScale = InitScale;
 
         StartAera = InitPos;
-        StartAeraZ = InitPos.z + transform.localScale.z / 2;
+        StartAeraZ = InitPos.z - transform.localScale.z / 2;
 
         ColorChange(false);
 
