@@ -121,9 +121,9 @@ public class NodeMoveEdit : MonoBehaviour
                 // Negative until moveTime; it only matters after the note reaches the hit zone,
                 // lasting targetMoveTime (0.225 s).
                 float fracCompleteTar = (curTime - moveTime) / targetMoveTime;
-                // Shrink progress; with NodeType 2 it reaches 1 after 0.091 s past moveTime. Move
-                // uses a divisor 0.91 times this, so the two paths shrink at different rates.
-                Con = (curTime - moveTime) / (0.0455f * NodeType);
+                // Shrink progress, as in Move; with NodeType 2 it reaches 1 after 0.1 s past
+                // moveTime.
+                Con = (curTime - moveTime) / (0.0455f * NodeType / 0.91f);
             if (fracComplete < 1) //꾹 누르기 이전에는 감소
             {
                 // Scale is restored first so seeking backwards from a shrunk state gives the full
@@ -149,8 +149,9 @@ public class NodeMoveEdit : MonoBehaviour
             else if (fracComplete > 1 && NodeType > 1)
                 {
                     // Once scale reaches TartgetScale this branch is skipped and the next block
-                    // takes over the run to the miss zone.
-                    if (transform.localScale.z > TartgetScale.z)
+                    // takes over the run to the miss zone; a seek back into the shrink comes here
+                    // again.
+                    if (transform.localScale.z > TartgetScale.z || Con < 1)
                     {
                         transform.localScale = Vector3.Lerp(InitScale, TartgetScale, Con);
                         transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, scoreTarget.transform.localPosition.z + scoreTarget.transform.localScale.z / 2f + transform.localScale.z / 2f);
@@ -164,7 +165,7 @@ public class NodeMoveEdit : MonoBehaviour
                     float startPos = scoreTarget.transform.localPosition.z + scoreTarget.transform.localScale.z / 2f;
                     float CurPos = Mathf.Lerp(startPos, missTargetPos.z, fracCompleteTar);
                     transform.localPosition = new Vector3(transform.localPosition.x, transform.localPosition.y, CurPos + this.transform.localScale.z / 2f);
-                    target = false;
+                    target = true;
                     trim = true;
                     return true;
                 }
@@ -180,8 +181,8 @@ public class NodeMoveEdit : MonoBehaviour
     {
         if (_nodeCreater.GO == true&&!Done)
         {
-            // When a long note is past its shrink (trim set, target cleared elsewhere), curTime is
-            // no longer refreshed, so fracCompleteTar stays frozen.
+            // ForceMove and Move set target with trim, so curTime follows the playhead in every
+            // phase.
             if (!trim||target)
             {
                 curTime = time;
