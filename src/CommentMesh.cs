@@ -79,7 +79,8 @@ public class CommentMesh : MonoBehaviour
 
     void textFade()
     {
-        // curText is assigned only in Diff, so in this mode it stays at the value Diff last set.
+        // As in Diff, a change in text restarts the fade-in.
+        curText = textMesh.text;
         if(FxText != curText)
         {
             Init();
