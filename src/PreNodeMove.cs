@@ -39,9 +39,8 @@ public class PreNodeMove : MonoBehaviour
             curTime += Time.deltaTime;
             float frac = curTime / moveTime;
             transform.position = Vector3.Lerp(curPos, targetPos, frac);
-            // Exact Vector3 equality seldom holds, so the 0.8 s cap ends the flight; it is fixed,
-            // not moveTime.
-            if (transform.position == targetPos || curTime >= 0.8f)
+            // Exact Vector3 equality seldom holds, so the moveTime cap ends the flight.
+            if (transform.position == targetPos || curTime >= moveTime)
             {
                 tapLight.GetComponent<TapLight>().Tap();
                 GO = false;
