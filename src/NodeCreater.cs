@@ -305,6 +305,11 @@ public class NodeCreater : MonoBehaviour
                 }
             }
 
+            // Raw notes that no row used go too, so they do not pile up over loads.
+            for (int i = 0; i < NodeListRaw.Count; i++)
+                Destroy(NodeListRaw[i]);
+            NodeListRaw.Clear();
+
             Diss = false;
             NodeListSetted.Clear();
             Resources.UnloadUnusedAssets();
