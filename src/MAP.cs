@@ -360,7 +360,6 @@ public class MAP : MonoBehaviour
         if (audioSource.clip != null)
         {
             lastAudioClip = audioSource.clip;
-            lastAudioClip = null;
         }
 
         string audioPath = "Sounds/" + MapNum + "aRAW";
@@ -405,8 +404,10 @@ public class MAP : MonoBehaviour
         {
             MusicDownButton.GetComponent<Button>().interactable = true;
         }
-        // Unloads whatever lastAudioClip holds at this point.
-        Resources.UnloadAsset(lastAudioClip);
+        // Unloads the clip this song replaced; the same song loads the same clip, which stays.
+        if (lastAudioClip != audioSource.clip)
+            Resources.UnloadAsset(lastAudioClip);
+        lastAudioClip = null;
     }
 
     /// <summary>
@@ -790,9 +791,9 @@ public class MAP : MonoBehaviour
 
                     if (timeValue != string.Empty)
                     {
-                        // float.Parse and int.Parse throw on text that is not a number, so the
-                        // fields must only allow numeric input.
-                        CreateNodeTime = float.Parse(timeValue);
+                        // Text that is not a number yet, such as "-" or ".", reads as 0, which is
+                        // out of range.
+                        float.TryParse(timeValue, out CreateNodeTime);
                     }
                     else
                     {
@@ -801,7 +802,7 @@ public class MAP : MonoBehaviour
 
                     if (NodeLine != string.Empty)
                     {
-                        CreateNodeLine = int.Parse(NodeLine);
+                        int.TryParse(NodeLine, out CreateNodeLine);
                     }
                     else
                     {
@@ -810,7 +811,7 @@ public class MAP : MonoBehaviour
 
                     if (Length != string.Empty)
                     {
-                        CreateNodeLength = int.Parse(Length);
+                        int.TryParse(Length, out CreateNodeLength);
                     }
                     else
                     {
@@ -837,7 +838,7 @@ public class MAP : MonoBehaviour
 
                     if (timeValue != string.Empty)
                     {
-                        CreateNodeTime = float.Parse(timeValue);
+                        float.TryParse(timeValue, out CreateNodeTime);
                         // Each filled field sets the button state on its own. When both are
                         // filled, the number check runs last and decides.
                         if (CreateNodeTime > 0 && CreateNodeTime < audioSource.clip.length)
@@ -853,7 +854,7 @@ public class MAP : MonoBehaviour
                     }
                     if (Length != string.Empty)
                     {
-                        CreateNodeLength = int.Parse(Length);
+                        int.TryParse(Length, out CreateNodeLength);
                         curNodeCount = NodeCreater.NodeListSetted.Count;
                         // A valid note number is 1 to the current note count, because numbers are
                         // 1-based.
