@@ -105,7 +105,7 @@ public class MeshMerger : MonoBehaviour
             foreach (var j in i.mesh.uv)
                 uvs[uIndex++] = j;
             // A source without normals or UVs leaves zeros for its vertices, so the next source's
-            // stay on its own vertices.
+            // values start at its own first vertex.
             nIndex = uIndex = index;
 
             bonesIndex++;

@@ -332,12 +332,13 @@ namespace Game.Tests
             Assert.Equal(bin, peak);
             Assert.True(ring(bin) > 10f, "cube " + ring(bin));
             Assert.Equal(ring(bin), ring(128 + bin));
-            SkinnedMeshRenderer merged = Get<MeshMerger>("FFTVisualizer").meshFiltersObj[0].GetComponent<SkinnedMeshRenderer>();
+            MeshMerger merger = Get<MeshMerger>("FFTVisualizer");
+            SkinnedMeshRenderer merged = merger.meshFiltersObj[0].GetComponent<SkinnedMeshRenderer>();
             Assert.Equal(ring(bin), merged.bones[bin].localScale.z);
 
             // Merged past 65535 vertices, after a source without normals or UVs: every triangle, normal and UV in place.
-            Get<MeshMerger>("FFTVisualizer").MeshComBine(new[] { Source(3, false), Source(40000, true), Source(40000, true) }, 3, "512Cube", 1);
-            Mesh big = Get<MeshMerger>("FFTVisualizer").meshFiltersObj[1].GetComponent<SkinnedMeshRenderer>().sharedMesh;
+            merger.MeshComBine(new[] { Source(3, false), Source(40000, true), Source(40000, true) }, 3, "512Cube", 1);
+            Mesh big = merger.meshFiltersObj[1].GetComponent<SkinnedMeshRenderer>().sharedMesh;
             Assert.Equal(new[] { 0, 1, 2, 3, 4, 40002, 40003, 40004, 80002 }, big.triangles);
             Assert.Equal(new[] { 0f, 1f, 1f }, new[] { 2, 3, 80002 }.Select(i => big.normals[i].y));
             Assert.Equal(new[] { 0f, 1f, 1f }, new[] { 2, 3, 80002 }.Select(i => big.uv[i].x));
