@@ -674,7 +674,7 @@ public class MAP : MonoBehaviour
                     // NodeCreater.CreateNode places the note. Its number is the new list count, so
                     // it is numbered last, whatever its time.
                     GameObject obj = Instantiate(NodeCreater.Node, transform);
-                    curEditNode = (NodeCreater.CreateNode(obj, CreateNodeTime, CreateNodeLine, CreateNodeLength) as GameObject).GetComponent<NodeMoveEdit>();
+                    curEditNode = NodeCreater.CreateNode(obj, CreateNodeTime, CreateNodeLine, CreateNodeLength).GetComponent<NodeMoveEdit>();
 
                     curEditNode.NodeNum = NodeCreater.NodeListSetted.Count;
                     List<string> newMapLine = new List<string>();

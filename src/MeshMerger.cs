@@ -109,7 +109,7 @@ public class MeshMerger : MonoBehaviour
             nIndex = uIndex = index;
 
             bonesIndex++;
-            MeshRenderer lMesh = (MeshRenderer)i.gameObject.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
+            MeshRenderer lMesh = i.gameObject.GetComponent(typeof(MeshRenderer)) as MeshRenderer;
             if (lMesh)
             {
                 // The source renderers are hidden so each object is not drawn twice.

@@ -132,7 +132,7 @@ public class NodeCreater : MonoBehaviour
             {
                 // A row whose first field is 9999 ends the note rows; no objects are made for it
                 // or any row after it.
-                if ("9999" == map[i][0].ToString())//装饰音区
+                if ("9999" == map[i][0])//装饰音区
                     break;
 
                 GameObject a = Instantiate(Node, transform.Find("RawNodeList"));
@@ -154,7 +154,7 @@ public class NodeCreater : MonoBehaviour
             {
                 // Reaching 9999 starts the lead-in timer; Update reports completion after it runs
                 // out.
-                if ("9999" == map[i][0].ToString())//装饰音区节点创建及游戏开始
+                if ("9999" == map[i][0])//装饰音区节点创建及游戏开始
                 {
                     fakeCreate = true;
                     fakeWaitTime = 0;

@@ -56,7 +56,7 @@ public class NodeMoveEdit : MonoBehaviour
         SelectColor = new Color(1f, 1f, 0f);
         // Expects the NodeCreater two levels up; a different hierarchy gives null here and Move
         // will then throw.
-        _nodeCreater = (transform.parent.parent).transform.GetComponent<NodeCreater>();
+        _nodeCreater = transform.parent.parent.GetComponent<NodeCreater>();
         this.enabled = true; //사라지는 등의 이벤트 확인용
     }
     //색상 변경

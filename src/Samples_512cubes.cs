@@ -42,7 +42,7 @@ public class Samples_512cubes : MonoBehaviour
     {
         for (int i = 0; i < Settings.sampleFFTdata.Length; i++)
         {
-            GameObject _sampleCube = Instantiate(sampleCubePrefab) as GameObject;
+            GameObject _sampleCube = Instantiate(sampleCubePrefab);
 
             _sampleCube.transform.localPosition = transform.localPosition;
             _sampleCube.transform.localRotation = transform.localRotation;

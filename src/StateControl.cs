@@ -224,7 +224,7 @@ public class StateControl : MonoBehaviour {
 		NodeLineList[5] = transform.parent.Find("NodeLine6").gameObject;
 		/*このシーンで使われる全てのオブジェクトの初期化*/
 		selectIcon.GetComponent<Image>().sprite = selectSpriteList[curSelectNum];
-		ProducerNameText.GetComponent<Text>().text = producerNameList[curSelectNum];
+		ProducerNameText.text = producerNameList[curSelectNum];
 		Color selectAlpha = selectIcon.GetComponent<Image>().color;
 		selectAlpha.a = 0.0f;
 		selectIcon.GetComponent<Image>().color = selectAlpha;
@@ -332,7 +332,7 @@ public class StateControl : MonoBehaviour {
 			Application.targetFrameRate = 30;
 			QualitySettings.antiAliasing = 2;
 
-			Screen.sleepTimeout = (int)SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		}
 		else {
 			Application.targetFrameRate = 60;
@@ -394,7 +394,7 @@ public class StateControl : MonoBehaviour {
 		}
 		selectIcon.GetComponent<Image>().sprite = selectSpriteList[curSelectNum];
 		MusicNameText.text = MusicNameList[curSelectNum];
-		ProducerNameText.GetComponent<Text>().text = producerNameList[curSelectNum];
+		ProducerNameText.text = producerNameList[curSelectNum];
 
 		LevelText.GetComponent<Text>().text = "LV "+LevelList[curSelectNum].ToString();
 	}
@@ -451,7 +451,7 @@ public class StateControl : MonoBehaviour {
 	public void DelayChange()
 	{
 		DropDelayFactor= (int)delaySlider.value;
-		DelayText.text="DropDelay : "+ (float)DropDelayFactor*0.1f + "%";
+		DelayText.text="DropDelay : "+ DropDelayFactor*0.1f + "%";
 	}
 
 	/// <summary>
@@ -620,7 +620,7 @@ public class StateControl : MonoBehaviour {
 			// Trim removes '#' from both ends of the cover sprite's name. The result is the name
 			// of the background sprite loaded from Sprites/.
 			String asspath2 = "Sprites/"+ selectIcon.GetComponent<Image>().sprite.name.Trim(delimiterChars);
-			musicBackGround.GetComponent<Image>().sprite = Resources.Load<Sprite>(asspath2) as Sprite;
+			musicBackGround.GetComponent<Image>().sprite = Resources.Load<Sprite>(asspath2);
 			Color colorAlpha = musicBackGround.GetComponent<Image>().color;
 			colorAlpha.a = 0.0f;
 			musicBackGround.GetComponent<Image>().color = colorAlpha;
@@ -958,11 +958,11 @@ public class StateControl : MonoBehaviour {
 			StartText.color = colorAlpha;
 
 			//scaleを少しずつ大きくしていく。
-			Vector3 localScale = StartText.transform.parent.GetComponent<Transform> ().localScale;
+			Vector3 localScale = StartText.transform.parent.localScale;
 			float scaleVal = Mathf.Lerp( 1f, 1.3f, curTimeRate );
 			localScale.x = scaleVal;
 			localScale.y = scaleVal;
-			StartText.transform.parent.GetComponent<Transform> ().localScale = localScale;
+			StartText.transform.parent.localScale = localScale;
 			
 			// After 0.8 s the title has faded out and grown to 1.3 scale. The selection screen is
 			// then shown and GAMEPRE starts its fade-in.
