@@ -437,7 +437,6 @@ public class MAP : MonoBehaviour
         NodeCreater.map[curEditNode.NodeNum - 1] = curMapLine;
         PreviewSaveButton.GetComponent<Button>().interactable = true;
 
-        float lastscrollBarValue = Scrollbar.GetComponent<Scrollbar>().value;
         NodeDataText.GetComponent<Text>().text = "MoveTime : " + curEditNode.moveTime.ToString("F4") + "\nNodeLine : "
           + curEditNode.curNodeLine + "\nNodeNum : " + curEditNode.NodeNum + "\nLength : "
           + curEditNode.NodeType + "\nNodeSum : " + curNodeCount;
@@ -561,8 +560,8 @@ public class MAP : MonoBehaviour
                     // around its call. The selection is kept and the edit buttons are enabled.
                     if (FindOrNew)
                     {
-                        float scrollBarValue1 = Scrollbar.GetComponent<Scrollbar>().value;
-                        changeTime = scrollBarValue1 * audioSource.clip.length;
+                        scrollBarValue = Scrollbar.GetComponent<Scrollbar>().value;
+                        changeTime = scrollBarValue * audioSource.clip.length;
                         curTime = changeTime;
                         if (curTime < audioSource.clip.length)
                         {

@@ -149,8 +149,7 @@ public class NodeCreater : MonoBehaviour
     {
         if (NodeListRaw != null && NodeListRaw.Count > 0)
         {
-            int _lenNodeListRaw = map.Count;
-            for (int i = 0; i < _lenNodeListRaw; i++)
+            for (int i = 0; i < map.Count; i++)
             {
                 // Reaching 9999 starts the lead-in timer; Update reports completion after it runs
                 // out.
@@ -411,10 +410,6 @@ public class NodeCreater : MonoBehaviour
             RawNode.GetComponent<NodeMove>().curNodeLine = LineNum;
         }
 
-
-        float _MoveTime = 0f;
-        _MoveTime = moveTime;
-
         RawNode.transform.localRotation = Quaternion.Euler(0f, 0f, 180f);
         if (EditMode)
         {
@@ -445,8 +440,8 @@ public class NodeCreater : MonoBehaviour
         {
             // Editor notes are shifted back 4 s and spaced along z by their time, so the whole
             // chart sits on the lane.
-            RawNode.GetComponent<NodeMoveEdit>().moveTime = _MoveTime-4;
-            RawNode.GetComponent<NodeMoveEdit>().InitPos = new Vector3(0, 0.5f, NodeCreater.transform.localPosition.z * (_MoveTime - 4) + RawNode.transform.localScale.z/2);
+            RawNode.GetComponent<NodeMoveEdit>().moveTime = moveTime-4;
+            RawNode.GetComponent<NodeMoveEdit>().InitPos = new Vector3(0, 0.5f, NodeCreater.transform.localPosition.z * (moveTime - 4) + RawNode.transform.localScale.z/2);
             RawNode.transform.localPosition = RawNode.GetComponent<NodeMoveEdit>().InitPos;
             RawNode.GetComponent<NodeMoveEdit>().InitScale = RawNode.transform.localScale;
         }
@@ -454,7 +449,7 @@ public class NodeCreater : MonoBehaviour
         {
             // The drop delay stretches every hit time by one thousandth per unit. Example: a
             // factor of 10 gives times × 1.01.
-            RawNode.GetComponent<NodeMove>().moveTime = _MoveTime * (1f + StateControl.DropDelayFactor * 0.001f);
+            RawNode.GetComponent<NodeMove>().moveTime = moveTime * (1f + StateControl.DropDelayFactor * 0.001f);
             RawNode.GetComponent<NodeMove>().InitPos.x = 0;
             RawNode.GetComponent<NodeMove>().InitPos.y = 0.5f;
             RawNode.GetComponent<NodeMove>().InitPos.z = NodeCreater.transform.localPosition.z + RawNode.transform.localScale.z/2;

@@ -101,8 +101,7 @@ public class NodeMove : MonoBehaviour
     {
         if (fadeingTime<=0)
         {
-            Color tar2 = gameObject.GetComponent<MeshRenderer>().material.color;
-            lastAlpha = tar2.a;
+            lastAlpha = gameObject.GetComponent<MeshRenderer>().material.color.a;
             targetAlpha = Random.Range(0f, 1f);
         }
 

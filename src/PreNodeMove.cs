@@ -21,8 +21,7 @@ public class PreNodeMove : MonoBehaviour
         InitPos = new Vector3(transform.position.x, transform.position.y - 30f, transform.position.z);
         transform.position = InitPos;
 
-        Vector3 targetPos = transform.parent.parent.Find("NodeCreater").transform.position;
-        this.targetPos = targetPos;
+        targetPos = transform.parent.parent.Find("NodeCreater").transform.position;
     }
 
     void Update()

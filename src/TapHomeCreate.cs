@@ -86,9 +86,8 @@ public class TapHomeCreate : MonoBehaviour
                         {
                             map.curEditNode.ColorChange(false);
                         }
-                        GameObject go = gameObject.gameObject;
                         // Tapped notes must carry NodeMoveEdit, or the lines below throw.
-                        map.curEditNode = go.GetComponent<NodeMoveEdit>();
+                        map.curEditNode = gameObject.GetComponent<NodeMoveEdit>();
                         map.curEditNode.ColorChange(true);
                         // MoveTime is shown with four decimals, so 1.5 displays as 1.5000.
                         map.NodeDataText.GetComponent<Text>().text = $"MoveTime : {map.curEditNode.moveTime.ToString("F4")}\n" +
