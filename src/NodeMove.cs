@@ -206,7 +206,7 @@ public class NodeMove : MonoBehaviour
                 {
                     if (transform.localScale.z > TartgetScale.z)
                     {
-                        float diffScaleTime = (curTime - (1 / factor) - conStillTime) / (0.0455f * NodeType / 0.91f);
+                        float diffScaleTime = (curTime - (1 / factor) - conStillTime) / ScaleTime;
                         // A failed long note shrinks from its length at the miss toward its end
                         // length, while staying against the miss position.
                         transform.localScale = Vector3.Lerp(failScale, TartgetScale, diffScaleTime);

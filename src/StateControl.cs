@@ -12,8 +12,7 @@ using System.Diagnostics;
 /// </summary>
 public class StateControl : MonoBehaviour {
 	/// <summary>
-	/// GameState stores these values cast to int, so the order matters: LOGO is 0 and PAUSE is 7,
-	/// and loadComplete compares against the literal 7.
+	/// GameState stores these values cast to int, so the order matters: LOGO is 0 and PAUSE is 7.
 	/// </summary>
 	private enum StateEnum {LOGO, LOGIN, GAMEPRE, SELECTION,LOAD, GAMING, SCORE, PAUSE};
 
@@ -671,9 +670,8 @@ public class StateControl : MonoBehaviour {
 			colorAlpha.a = 0f;
 			plate.GetComponent<Image>().color = colorAlpha;
 
-			// 7 is StateEnum.PAUSE. A load that completes while paused runs the restart path;
-			// otherwise play begins.
-			if(GameState==7){
+			// A load that completes while paused runs the restart path; otherwise play begins.
+			if(GameState==(int)StateEnum.PAUSE){
 				MessageGetter("ReStart");
 			}else
 				GameState = (int)StateEnum.GAMING;
