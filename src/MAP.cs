@@ -538,9 +538,9 @@ public class MAP : MonoBehaviour
                             }
 
                             counterText.GetComponent<Text>().text = "MusicTime : " + curTime.ToString("F3");
-                            float value1 = curTime / audioSource.clip.length * 100f;
-                            loadingText.GetComponent<Text>().text = value1.ToString("F2") + "%";
-                            LoadingBar.GetComponent<Image>().fillAmount = value1 / 100f;
+                            float percent = curTime / audioSource.clip.length * 100f;
+                            loadingText.GetComponent<Text>().text = percent.ToString("F2") + "%";
+                            LoadingBar.GetComponent<Image>().fillAmount = percent / 100f;
                         }
                     }
                     break;
@@ -587,9 +587,9 @@ public class MAP : MonoBehaviour
                         LengthChange.transform.Find("DownAdd").GetComponent<Button>().interactable = true;
 
                         counterText.GetComponent<Text>().text = "MusicTime : " + curTime.ToString("F3");
-                        float value1 = curTime / audioSource.clip.length * 100f;
-                        loadingText.GetComponent<Text>().text = value1.ToString("F2") + "%";
-                        LoadingBar.GetComponent<Image>().fillAmount = value1 / 100f;
+                        float percent = curTime / audioSource.clip.length * 100f;
+                        loadingText.GetComponent<Text>().text = percent.ToString("F2") + "%";
+                        LoadingBar.GetComponent<Image>().fillAmount = percent / 100f;
                     }
                     break;
             }
@@ -658,17 +658,17 @@ public class MAP : MonoBehaviour
                     // Snaps the typed time to the grid, then adds 4. Example with a 0.125 s step:
                     // 1.3 s is 10.4 steps. Its distance below (0.4) is less than its distance
                     // above (0.6), so it goes to step 10: 1.25 + 4 = 5.25.
-                    int int1 = (int)(CreateNodeTime / bpmNodeTime);
-                    float float1 = CreateNodeTime / bpmNodeTime;
-                    float float2 = float1 - int1;
-                    float float3 = int1 + 1 - float1;
-                    if (float3 > float2)//cut up
+                    int steps = (int)(CreateNodeTime / bpmNodeTime);
+                    float exactSteps = CreateNodeTime / bpmNodeTime;
+                    float distanceBelow = exactSteps - steps;
+                    float distanceAbove = steps + 1 - exactSteps;
+                    if (distanceAbove > distanceBelow)//cut up
                     {
-                        CreateNodeTime = bpmNodeTime * int1 + 4;
+                        CreateNodeTime = bpmNodeTime * steps + 4;
                     }
                     else//cut down
                     {
-                        CreateNodeTime = bpmNodeTime * (int1 + 1) + 4;
+                        CreateNodeTime = bpmNodeTime * (steps + 1) + 4;
                     }
                     // NodeCreater.CreateNode places the note. Its number is the new list count, so
                     // it is numbered last, whatever its time.
@@ -1035,14 +1035,14 @@ public class MAP : MonoBehaviour
             float lastTime = curTime;
             int lastLine = curEditNode.curNodeLine;
             // The step comes from NodeCreater's bpmNodeTime, not this class's own value.
-            float LineChange = NodeCreater.bpmNodeTime;
+            float stepTime = NodeCreater.bpmNodeTime;
             switch (Locate)
             {
                 case 1:
-                    if (LineChange > 0)
+                    if (stepTime > 0)
                     {
                         GameObject Creater = curEditNode.transform.parent.Find("NodeCreater").gameObject;
-                        float changeTime = curEditNode.moveTime + LineChange;
+                        float changeTime = curEditNode.moveTime + stepTime;
                         if (changeTime <= audioSource.clip.length)
                         {
                             curEditNode.moveTime = changeTime;
@@ -1064,10 +1064,10 @@ public class MAP : MonoBehaviour
                     }
                     break;
                 case 2:
-                    if (LineChange > 0)
+                    if (stepTime > 0)
                     {
                         GameObject Creater = curEditNode.transform.parent.Find("NodeCreater").gameObject;
-                        float changeTime = curEditNode.moveTime - LineChange;
+                        float changeTime = curEditNode.moveTime - stepTime;
                         if (changeTime > 0)
                         {
                             curEditNode.moveTime = changeTime;
@@ -1461,17 +1461,17 @@ public class MAP : MonoBehaviour
                 StopButton.transform.Find("Text").GetComponent<Text>().color = Color.gray;
                 for (int i = 0; i < csv.Count; i++)
                 {
-                    int int1 = (int)(float.Parse(csv[i][0]) / bpmNodeTime);
-                    float float1 = float.Parse(csv[i][0]) / bpmNodeTime;
-                    float float2 = float1 - int1;
-                    float float3 = int1 + 1 - float1;
-                    if (float3 > float2)//cut up
+                    int steps = (int)(float.Parse(csv[i][0]) / bpmNodeTime);
+                    float exactSteps = float.Parse(csv[i][0]) / bpmNodeTime;
+                    float distanceBelow = exactSteps - steps;
+                    float distanceAbove = steps + 1 - exactSteps;
+                    if (distanceAbove > distanceBelow)//cut up
                     {
-                        csv[i][0] = (bpmNodeTime * int1 + 4).ToString(CultureInfo.InvariantCulture);
+                        csv[i][0] = (bpmNodeTime * steps + 4).ToString(CultureInfo.InvariantCulture);
                     }
                     else//cut down
                     {
-                        csv[i][0] = (bpmNodeTime * (int1 + 1) + 4).ToString(CultureInfo.InvariantCulture);
+                        csv[i][0] = (bpmNodeTime * (steps + 1) + 4).ToString(CultureInfo.InvariantCulture);
 
                     }
                 }
@@ -1672,7 +1672,7 @@ public class MAP : MonoBehaviour
             if (countDown <= 0)
             {
                 // Progress percent of the clip. Example: 30 s into 120 s gives 25.00.
-                float value1 = (audioSource.time / audioSource.clip.length) * 100;
+                float percent = (audioSource.time / audioSource.clip.length) * 100;
                 if (audioSource.isPlaying == false && playOnce == true)
                 {
                     audioSource.Play();
@@ -1690,7 +1690,7 @@ public class MAP : MonoBehaviour
                 if (!audioSource.isPlaying && !playOnce)
                 {
                     previewMode = false;
-                    value1 = 100;
+                    percent = 100;
                     Scrollbar.GetComponent<Scrollbar>().value = 0;
                     PreviewStartButton.GetComponent<Button>().interactable = false;
                     if (loadingText.GetComponent<Text>().text != "Finish")
@@ -1710,9 +1710,9 @@ public class MAP : MonoBehaviour
                 else
                 {
                     counterText.GetComponent<Text>().text = "MusicTime : " + curTime.ToString("F3");
-                    loadingText.GetComponent<Text>().text = value1.ToString("F2") + "%";
-                    LoadingBar.GetComponent<Image>().fillAmount = value1 / 100;
-                    Scrollbar.GetComponent<Scrollbar>().value = value1 / 100;
+                    loadingText.GetComponent<Text>().text = percent.ToString("F2") + "%";
+                    LoadingBar.GetComponent<Image>().fillAmount = percent / 100;
+                    Scrollbar.GetComponent<Scrollbar>().value = percent / 100;
                 }
                 // The playhead follows the audio clock, and every note is moved to it each frame.
                 curTime = audioSource.time;
@@ -1736,7 +1736,7 @@ public class MAP : MonoBehaviour
                 // Recording goes through three steps: count down, play once, then write one CSV
                 // row per lane flagged since the previous frame. The rows are timed by the current
                 // audio time.
-                float value1 = (audioSource.time / audioSource.clip.length) * 100;
+                float percent = (audioSource.time / audioSource.clip.length) * 100;
                 if (audioSource.isPlaying == false && playOnce == true)
                 {
                     audioSource.Play();
@@ -1751,7 +1751,7 @@ public class MAP : MonoBehaviour
                 if (!audioSource.isPlaying && !playOnce)
                 {
                     audioSource.Stop();
-                    value1 = 100;
+                    percent = 100;
                     if (loadingText.GetComponent<Text>().text != "Done!")
                     {
                         loadingText.GetComponent<Text>().text = "Done!";
@@ -1762,7 +1762,7 @@ public class MAP : MonoBehaviour
                         StartButton.transform.Find("Text").GetComponent<Text>().color = Color.gray;
                         StopButton.transform.Find("Text").GetComponent<Text>().text = "Reset";
                         counterText.GetComponent<Text>().text = "100.00%";
-                        LoadingBar.GetComponent<Image>().fillAmount = value1 / 100;
+                        LoadingBar.GetComponent<Image>().fillAmount = percent / 100;
                         record = false;
                     }
                 }
@@ -1772,9 +1772,9 @@ public class MAP : MonoBehaviour
                     {
                         loadingText.GetComponent<Text>().text = "Encoding...";
                     }
-                    string per = value1.ToString("F2");
+                    string per = percent.ToString("F2");
                     counterText.GetComponent<Text>().text = per + "%";
-                    LoadingBar.GetComponent<Image>().fillAmount = value1 / 100;
+                    LoadingBar.GetComponent<Image>().fillAmount = percent / 100;
                 }
                 // Each tap becomes its own row with only its lane set to "1", so simultaneous taps
                 // give separate rows with the same time.

@@ -422,8 +422,8 @@ public class StateControl : MonoBehaviour {
 				List<string> scoreState = new List<string>();
 				int num = i;
 				if(num >6){num = i-7;}
-				int path2 = 9088+num;
-				scoreState.Add(path2.ToString());
+				int musicId = 9088+num;
+				scoreState.Add(musicId.ToString());
 				// Only the row of this song and chart kind gets this play's score. All other
 				// rows start at 000000 with an empty rank.
 				if(i == Settings.curSelectAudioNum+ 7*MapFactor
@@ -618,8 +618,8 @@ public class StateControl : MonoBehaviour {
 			char[] delimiterChars = { '#'};
 			// Trim removes '#' from both ends of the cover sprite's name. The result is the name
 			// of the background sprite loaded from Sprites/.
-			String asspath2 = "Sprites/"+ selectIcon.GetComponent<Image>().sprite.name.Trim(delimiterChars);
-			musicBackGround.GetComponent<Image>().sprite = Resources.Load<Sprite>(asspath2);
+			String backGroundPath = "Sprites/"+ selectIcon.GetComponent<Image>().sprite.name.Trim(delimiterChars);
+			musicBackGround.GetComponent<Image>().sprite = Resources.Load<Sprite>(backGroundPath);
 			Color colorAlpha = musicBackGround.GetComponent<Image>().color;
 			colorAlpha.a = 0.0f;
 			musicBackGround.GetComponent<Image>().color = colorAlpha;
@@ -1189,11 +1189,11 @@ public class StateControl : MonoBehaviour {
 
 					// The dialog grows from 0 to 500 wide over 0.33 s while its text fades in. Its
 					// buttons turn on only once the full width is reached.
-					var yudonTime = AeraDeltaTime /0.33f;
-					var sizeLimitRate = Mathf.Lerp(0f, 500f, yudonTime);
+					var aeraTimeRate = AeraDeltaTime /0.33f;
+					var sizeLimitRate = Mathf.Lerp(0f, 500f, aeraTimeRate);
 					var buttonsizeLimitRate = new Vector2(sizeLimitRate,200);
 					textAlpha = QuitButtonTrans.GetComponent<Text>().color;
-					textAlpha.a = Mathf.Lerp(0f, 1f, yudonTime);
+					textAlpha.a = Mathf.Lerp(0f, 1f, aeraTimeRate);
 					QuitButtonTrans.GetComponent<Text>().color = textAlpha;
 					StayButtonTrans.GetComponent<Text>().color = textAlpha;
 					textTrans.GetComponent<Text>().color = textAlpha;
@@ -1221,11 +1221,11 @@ public class StateControl : MonoBehaviour {
 			}else  if(isExitMode==false && (OptionAera.activeSelf==false)){
 				if(GameExitArea.GetComponent<RectTransform>().sizeDelta.x > 0f && GameExitArea.activeSelf){
 
-					var yudonTime = AeraDeltaTime /0.33f;
-					var sizeLimitRate = Mathf.Lerp(500f, 0f, yudonTime);
+					var aeraTimeRate = AeraDeltaTime /0.33f;
+					var sizeLimitRate = Mathf.Lerp(500f, 0f, aeraTimeRate);
 					var buttonsizeLimitRate = new Vector2(sizeLimitRate,200);
 					textAlpha = QuitButtonTrans.GetComponent<Text>().color;
-					textAlpha.a = Mathf.Lerp(1f, 0f, yudonTime);
+					textAlpha.a = Mathf.Lerp(1f, 0f, aeraTimeRate);
 					QuitButtonTrans.GetComponent<Text>().color = textAlpha;
 					StayButtonTrans.GetComponent<Text>().color = textAlpha;
 					textTrans.GetComponent<Text>().color = textAlpha;
@@ -1259,8 +1259,8 @@ public class StateControl : MonoBehaviour {
 				// after it arrives, so a half-open panel cannot take input.
 				if(OptionAera.transform.GetComponent<RectTransform>().localPosition.x > -400f && OptionAera.activeSelf){
 
-					var yudonTime = AeraDeltaTime /0.5f;
-					var XposRate = Mathf.Lerp(560, -400f, yudonTime);
+					var aeraTimeRate = AeraDeltaTime /0.5f;
+					var XposRate = Mathf.Lerp(560, -400f, aeraTimeRate);
 					OptionAera.transform.GetComponent<RectTransform>().localPosition = new Vector3(XposRate,0f,0f);
 					
 					AeraDeltaTime += Time.deltaTime;
@@ -1289,8 +1289,8 @@ public class StateControl : MonoBehaviour {
 				// buttons, undoing the Option message.
 				if(OptionAera.transform.GetComponent<RectTransform>().localPosition.x < 560f && OptionAera.activeSelf){
 
-					var yudonTime = AeraDeltaTime /0.5f;
-					var XposRate = Mathf.Lerp(-400, 560f  , yudonTime);
+					var aeraTimeRate = AeraDeltaTime /0.5f;
+					var XposRate = Mathf.Lerp(-400, 560f  , aeraTimeRate);
 					OptionAera.transform.GetComponent<RectTransform>().localPosition = new Vector3(XposRate,0f,0f);
 					
 					

@@ -76,9 +76,9 @@ public class TapHomeCreate : MonoBehaviour
             {
                 // If several notes are tapped in one frame, each is selected in turn and the last
                 // one iterated stays selected.
-                foreach (GameObject gameObject in dic.Keys)
+                foreach (GameObject tapped in dic.Keys)
                 {
-                    if (gameObject.tag == "Node" || gameObject.tag == "LongNode")
+                    if (tapped.tag == "Node" || tapped.tag == "LongNode")
                     {
                         // Un-highlight first so only one node stays coloured. Tapping the selected
                         // node again turns it off and then back on.
@@ -87,7 +87,7 @@ public class TapHomeCreate : MonoBehaviour
                             map.curEditNode.ColorChange(false);
                         }
                         // Tapped notes must carry NodeMoveEdit, or the lines below throw.
-                        map.curEditNode = gameObject.GetComponent<NodeMoveEdit>();
+                        map.curEditNode = tapped.GetComponent<NodeMoveEdit>();
                         map.curEditNode.ColorChange(true);
                         // MoveTime is shown with four decimals, so 1.5 displays as 1.5000.
                         map.NodeDataText.GetComponent<Text>().text = $"MoveTime : {map.curEditNode.moveTime.ToString("F4")}\n" +
