@@ -15,10 +15,10 @@ public class CSVwriter : MonoBehaviour
         string fileNameCustom = Application.persistentDataPath + fileName + ".csv";
 
         // Creating then closing truncates the file, so the appending writer starts from empty.
-        FileStream fs2 = new System.IO.FileStream(fileNameCustom, System.IO.FileMode.Create);
-        fs2.Close();
+        FileStream fs = new System.IO.FileStream(fileNameCustom, System.IO.FileMode.Create);
+        fs.Close();
 
-        StreamWriter sw1 = new StreamWriter(fileNameCustom, true);
+        StreamWriter sw = new StreamWriter(fileNameCustom, true);
 
 
         try
@@ -39,7 +39,7 @@ public class CSVwriter : MonoBehaviour
                 }
 
 
-                sw1.WriteLine(str);
+                sw.WriteLine(str);
             }
         }
         catch(Exception e)
@@ -48,9 +48,9 @@ public class CSVwriter : MonoBehaviour
         }
        
 
-        if (sw1 != null)
+        if (sw != null)
         {
-            sw1.Close();
+            sw.Close();
 
             Debug.Log(Application.persistentDataPath);
 

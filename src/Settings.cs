@@ -532,7 +532,7 @@ public class Settings : MonoBehaviour
     /// </summary>
     public void Comment(int com, bool Con)
     {
-        string q = null;
+        string commentText = null;
         switch (com)
         {
             case 0://miss
@@ -540,12 +540,12 @@ public class Settings : MonoBehaviour
                 // Alternates between two alpha values so text set on consecutive misses differs.
                 if (MissCombo)
                 {
-                    q = "<color=\"#FF0000B4\">Miss</color>";
+                    commentText = "<color=\"#FF0000B4\">Miss</color>";
                     MissCombo = false;
                 }
                 else
                 {
-                    q = "<color=\"#FF0000B3\">Miss</color>";
+                    commentText = "<color=\"#FF0000B3\">Miss</color>";
                     MissCombo = true;
                 }
                 if (!Con)
@@ -557,7 +557,7 @@ public class Settings : MonoBehaviour
             case 1://Normal
                 comboCount++;
                 scoreCount += 100;
-                q = "<color=\"#FFFFFFB4\">Normal</color>";
+                commentText = "<color=\"#FFFFFFB4\">Normal</color>";
                 if (!Con)
                 {
                     RanKSocreCount[4] += RanKSocreCount[2];
@@ -568,7 +568,7 @@ public class Settings : MonoBehaviour
             case 2://good
                 comboCount++;
                 scoreCount += 200;
-                q = "<color=\"#5BFE6FB4\">Good!</color>";
+                commentText = "<color=\"#5BFE6FB4\">Good!</color>";
                 if (!Con)
                 {
                     RanKSocreCount[4] += RanKSocreCount[1];
@@ -578,7 +578,7 @@ public class Settings : MonoBehaviour
             case 3://Unik!!!
                 comboCount++;
                 scoreCount += 300;
-                q = "<color=\"#FEFB58B4\">Unik!!</color>";
+                commentText = "<color=\"#FEFB58B4\">Unik!!</color>";
                 if (!Con)
                 {
                     RanKSocreCount[4] += RanKSocreCount[0];
@@ -586,15 +586,15 @@ public class Settings : MonoBehaviour
                 }
                 break;
         }
-        if (autoplay) q = "<color=\"#FEFB58B4\">AutoPlay</color>";
+        if (autoplay) commentText = "<color=\"#FEFB58B4\">AutoPlay</color>";
         // The on-screen text only changes during play, so judgements made outside state 5 still
         // count but are not shown.
         if (curGameState == 5)
         {
             if (comboCount > 1)
-                q += "\nCombo " + comboCount;
+                commentText += "\nCombo " + comboCount;
             comboComment.gameObject.SetActive(true);
-            comboComment.GetComponent<TextMesh>().text = q;
+            comboComment.GetComponent<TextMesh>().text = commentText;
             scoreComment.GetComponent<TextMesh>().text = "<color=\"#FEFB58\">Unik\t\t </color>: " + commentCount[3]
                                                + "\n<color=\"#5BFE6F\">Good\t\t </color>: " + commentCount[2]
                                                + "\n<color=\"gray\">Normal\t </color>: " + commentCount[1]
