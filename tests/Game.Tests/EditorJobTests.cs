@@ -1,4 +1,4 @@
-// The chart editor's jobs E1..E11 (DESIGN.md), each driven through the Player's scene 1 as a user would.
+// The chart editor's jobs, each driven through the Player's scene 1 as a user would.
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -68,9 +68,9 @@ namespace Game.Tests
 
         static bool Lit(int lane) => Host.Find("NodeLine" + lane + "/NodeCreater/NodeLight/Bar1").activeSelf;
 
-        // E1: choose a song; Preview is on only when its chart file exists; the list wraps over 7 songs.
+        // Choose a song; Preview is on only when its chart file exists; the list wraps over 7 songs.
         [Fact]
-        public void E1_ChooseSong()
+        public void ChooseSong()
         {
             File.WriteAllText(Saved("9089a#1"), "9999\n");
             string shown = Do("wait 0.1", "show");
@@ -86,10 +86,10 @@ namespace Game.Tests
             Assert.Contains("MusicText: カナリアスキップ", Do("click MusicText/DownAdd", "show"));
         }
 
-        // E2: record by keys and lane taps; markers fly, lane lights flash; Done saves the snapped, sorted chart with 9999,
+        // Record by keys and lane taps; markers fly, lane lights flash; Done saves the snapped, sorted chart with 9999,
         // with a point for decimals whatever the device's locale.
         [Fact]
-        public void E2_RecordAndDone()
+        public void RecordAndDone()
         {
             CommaDecimalLocale();
             Do("click StartButton", "wait 4", "key s");
@@ -118,9 +118,9 @@ namespace Game.Tests
             }
         }
 
-        // E3: Stop drops the take and rewinds; Reset after a finished take turns Done off and makes Record and Preview available.
+        // Stop drops the take and rewinds; Reset after a finished take turns Done off and makes Record and Preview available.
         [Fact]
-        public void E3_StopAndReset()
+        public void StopAndReset()
         {
             string shown = Do("click StartButton", "wait 4", "key s", "wait 0.1", "click StopButton", "show");
             Assert.Contains("StartButton/Text: Record", shown);
@@ -140,9 +140,9 @@ namespace Game.Tests
             Assert.Equal(Chart, File.ReadAllLines(ChartFile));
         }
 
-        // E4: Preview builds the notes, plays them, pauses, stops, and scrubs by the Scrollbar and the ±5 % buttons.
+        // Preview builds the notes, plays them, pauses, stops, and scrubs by the Scrollbar and the ±5 % buttons.
         [Fact]
-        public void E4_PreviewPlayPauseStopScrub()
+        public void PreviewPlayPauseStopScrub()
         {
             Preview();
             Assert.Contains("LoadingText: 3/3", Do("show"));
@@ -171,9 +171,9 @@ namespace Game.Tests
             Assert.Contains("CounterText: MusicTime : 0.500", Do("click Scrollbar/DownAdd", "show"));
         }
 
-        // E5: touching a note selects it: highlighted, its data shown, the edit buttons on.
+        // Touching a note selects it: highlighted, its data shown, the edit buttons on.
         [Fact]
-        public void E5_SelectByTouch()
+        public void SelectByTouch()
         {
             Preview();
             Assert.False(On("DeleteNodeButton"));
@@ -187,9 +187,9 @@ namespace Game.Tests
             Assert.NotEqual(new Color(1, 1, 0), Note(3).GetComponent<Renderer>().material.color);
         }
 
-        // E6: Find selects a note by its time or by its number and scrolls to just before it.
+        // Find selects a note by its time or by its number and scrolls to just before it.
         [Fact]
-        public void E6_FindByTimeOrNumber()
+        public void FindByTimeOrNumber()
         {
             Preview();
             string shown = Do("click PreviewFindNodeButton", "type InputTimeAera 3.4", "click InputDataButton", "show");
@@ -207,9 +207,9 @@ namespace Game.Tests
             Assert.InRange(MAP.audioSource.time, 2 - 4 * Step, 2 - 4 * Step + 0.3f);
         }
 
-        // E7: New adds a note from the typed time (snapped to the grid), lane and length.
+        // New adds a note from the typed time (snapped to the grid), lane and length.
         [Fact]
-        public void E7_AddNote()
+        public void AddNote()
         {
             Preview();
             Add("4.2", "2", "5");
@@ -223,9 +223,9 @@ namespace Game.Tests
             Assert.True(On("PreviewSaveButton"));
         }
 
-        // E8: Delete removes the selected note from its lane and from the chart.
+        // Delete removes the selected note from its lane and from the chart.
         [Fact]
-        public void E8_DeleteNote()
+        public void DeleteNote()
         {
             Preview();
             string shown = Do("touch NodeLine1/Node(Clone)", "click DeleteNodeButton", "wait 0.05", "show");
@@ -236,9 +236,9 @@ namespace Game.Tests
             Assert.True(On("PreviewSaveButton"));
         }
 
-        // E9: a selected note moves by grid steps in time, to another lane, and grows longer; its chart row follows.
+        // A selected note moves by grid steps in time, to another lane, and grows longer; its chart row follows.
         [Fact]
-        public void E9_MoveAndLengthen()
+        public void MoveAndLengthen()
         {
             Preview();
             Do("touch NodeLine1/Node(Clone)", "click LocateChange/UpAdd", "click LocateChange/UpAdd", "click LocateChange/DownAdd");
@@ -255,9 +255,9 @@ namespace Game.Tests
             Assert.Contains("MoveTime : 1.1111\\nNodeLine : 2\\nNodeNum : 1\\nLength : 2", Do("show"));
         }
 
-        // E10: Save writes the edited chart, sorted by time, back to the song's chart file.
+        // Save writes the edited chart, sorted by time, back to the song's chart file.
         [Fact]
-        public void E10_SaveEdit()
+        public void SaveEdit()
         {
             Preview();
             Add("0.3", "4", "1");
@@ -269,9 +269,9 @@ namespace Game.Tests
             Assert.Equal(new[] { "5", "6", "7.5", "9999" }, rows.Skip(1).Select(r => r[0]));
         }
 
-        // E11: Menu in preview goes back to record mode, where Record counts down again; Menu again fades out and loads the game (scene 0).
+        // Menu in preview goes back to record mode, where Record counts down again; Menu again fades out and loads the game (scene 0).
         [Fact]
-        public void E11_BackToRecordThenGame()
+        public void BackToRecordThenGame()
         {
             Preview();
             string shown = Do("click PreviewStartButton", "wait 1.5", "click PreviewStartButton", "click MenuButton", "wait 0.05", "show");

@@ -1,4 +1,4 @@
-// The game's jobs G1..G10 (DESIGN.md "The jobs"), each played through the Player's scene 0 as a user would.
+// The game's jobs, each played through the Player's scene 0 as a user would.
 // Chart of song 1 (Maps/9088a#.csv): taps at 5 (lane 1), 6 (lane 3), 7 (lane 5), 8 (lane 2), 11 (lane 6),
 // 12 (lane 3), a long note of length 16 (0.8 s) at 9 on lane 4; a note at T is due 7.55 + T s after Play.
 using System;
@@ -44,9 +44,9 @@ namespace Game.Tests
                 (9088 + i % 7) + "," + (i == song ? score + "," + rank : "000000,")));
         }
 
-        // G1: the title screen's GameStart leads to the song selection, ready for input.
+        // The title screen's GameStart leads to the song selection, ready for input.
         [Fact]
-        public void G1_GameStartShowsTheSongSelection()
+        public void GameStartShowsTheSongSelection()
         {
             string title = Do("show");
             Assert.Contains("[MenuGUI/GameStart]", title);
@@ -61,9 +61,9 @@ namespace Game.Tests
             Assert.True(Settings._audiosource.isPlaying, "the first song's preview plays");
         }
 
-        // G2: LeftAdd / RightAdd wrap over the 7 songs with name, producer, level, cover, best score, rank and preview.
+        // LeftAdd / RightAdd wrap over the 7 songs with name, producer, level, cover, best score, rank and preview.
         [Fact]
-        public void G2_LeftAndRightWrapOverTheSevenSongs()
+        public void LeftAndRightWrapOverTheSevenSongs()
         {
             WriteScores(6, "123456", "B");
             ToSelection();
@@ -84,9 +84,9 @@ namespace Game.Tests
             Assert.Equal("9088a#", Settings._audiosource.clip.name);
         }
 
-        // G3: the options panel sets speed, mode, effect, chart, EQ, drop delay and volume; the chart is played with them.
+        // The options panel sets speed, mode, effect, chart, EQ, drop delay and volume; the chart is played with them.
         [Fact]
-        public void G3_OptionsChangeWhatIsPlayed()
+        public void OptionsChangeWhatIsPlayed()
         {
             File.WriteAllLines(Saved("9088a#1"), new[] { "2.0,1,0,0,0,0,0", "9999" });
             ToSelection();
@@ -126,10 +126,10 @@ namespace Game.Tests
             Assert.Equal(1.5f, StateControl.NodeSpeedFactor);
         }
 
-        // G4: a chart played by touch: full volume, load %, countdown, judgements, combo, score, misses, a long note held through,
+        // A chart played by touch: full volume, load %, countdown, judgements, combo, score, misses, a long note held through,
         // on a device whose locale writes decimals with a comma.
         [Fact]
-        public void G4_TouchPlayJudgesTapsMissesAndLongNotes()
+        public void TouchPlayJudgesTapsMissesAndLongNotes()
         {
             CommaDecimalLocale();
             // Play is taken while the title music still fades; the song plays at full volume all the same.
@@ -161,9 +161,9 @@ namespace Game.Tests
             Assert.True(Judged("Score") > 900 + 300 * 10, "the held note's ticks score");
         }
 
-        // G5: AutoPlay plays the whole chart by itself, all Unik, rank S, without keeping a best score.
+        // AutoPlay plays the whole chart by itself, all Unik, rank S, without keeping a best score.
         [Fact]
-        public void G5_AutoPlayPlaysByItself()
+        public void AutoPlayPlaysByItself()
         {
             ToSelection();
             OptionsThen("ModeControl/ModeUp");
@@ -179,9 +179,9 @@ namespace Game.Tests
             Assert.StartsWith("9088,000000,", File.ReadAllLines(Saved("Score#"))[0]);
         }
 
-        // G6: the result screen: Clear, the rank, the best score kept in Score#.csv and shown on the selection.
+        // The result screen: Clear, the rank, the best score kept in Score#.csv and shown on the selection.
         [Fact]
-        public void G6_ResultRanksAndKeepsTheBestScore()
+        public void ResultRanksAndKeepsTheBestScore()
         {
             // A custom chart (its score goes to row 7): three taps played Unik, the long note lifted early, a miss: 75.25 %, B.
             File.WriteAllLines(Saved("9088a#1"), new[] { "5.0,1,0,0,0,0,0", "6.0,0,0,1,0,0,0", "7.0,0,0,0,0,1,0", "9.0,0,0,0,16,0,0", "9999" });
@@ -208,9 +208,9 @@ namespace Game.Tests
             Assert.Contains("MenuGUI/SelectIcon/RankText: B", menu);
         }
 
-        // G7: pause / continue / restart / back to menu, and losing focus pauses.
+        // Pause / continue / restart / back to menu, and losing focus pauses.
         [Fact]
-        public void G7_PauseContinueRestartAndBack()
+        public void PauseContinueRestartAndBack()
         {
             ToSelection();
             // Paused 0.5 s before lane 1's note: the note stops with the music.
@@ -249,9 +249,9 @@ namespace Game.Tests
             Assert.Contains("MenuGUI/MusicName: カナリアスキップ", Do("click MenuGUI/BackToMenu", "wait 2", "show"));
         }
 
-        // G8: escape opens the quit dialog; Stay closes it and gives the selection back; Quit ends the application.
+        // Escape opens the quit dialog; Stay closes it and gives the selection back; Quit ends the application.
         [Fact]
-        public void G8_QuitDialogStaysOrQuits()
+        public void QuitDialogStaysOrQuits()
         {
             ToSelection();
             string dialog = Do("key escape", "wait 0.4", "show");
@@ -266,10 +266,10 @@ namespace Game.Tests
             Assert.True(host.Quit);
         }
 
-        // G9: EditingMode fades the screen and loads the editor (scene 1) after one second, not before; the editor keeps
+        // EditingMode fades the screen and loads the editor (scene 1) after one second, not before; the editor keeps
         // the chart's own lanes, and Gamemode brings the game back with the options its panel shows.
         [Fact]
-        public void G9_EditingModeFadesToTheEditorAndBack()
+        public void EditingModeFadesToTheEditorAndBack()
         {
             File.WriteAllLines(Saved("9088a#1"), new[] { "2.0,1,0,0,0,0,0", "9999" });
             ToSelection();
@@ -299,10 +299,10 @@ namespace Game.Tests
             Assert.Equal(5f, Get<NodeMove>("NodeLine1/Node(Clone)").moveTime);
         }
 
-        // G10: the login bars and the spectrum ring (merged by MeshMerger) follow the music, at rest on silence; MeshMerger
+        // The login bars and the spectrum ring (merged by MeshMerger) follow the music, at rest on silence; MeshMerger
         // merges big meshes and meshes without normals or UVs whole.
         [Fact]
-        public void G10_SpectrumRingAndLoginBarsFollowTheMusic()
+        public void SpectrumRingAndLoginBarsFollowTheMusic()
         {
             // A 312.5 Hz sine at 8000 Hz lands in bin 20 of the 512-point spectrum, so in the first band only.
             const int rate = 8000, bin = 20;
